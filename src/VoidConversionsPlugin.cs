@@ -34,10 +34,8 @@ namespace FensaNia
             Log.Init(Logger);
 
             voidItemsTranformations = new List<ItemDef.Pair>();
-            // Cuts the last 16 characters off this assembly's own path to get its folder; this
-            // assumes the DLL file name is exactly 16 characters long, as "VoidConversions.dll" is
-            // not, so renaming the file changes which folder is searched.
-            voidIcons = AssetBundle.LoadFromFile(Assembly.GetExecutingAssembly().Location.Substring(0, Assembly.GetExecutingAssembly().Location.Length - 16) + "voidconversions");
+            // The icon bundle lies in this assembly's own folder, whatever the DLL is named.
+            voidIcons = AssetBundle.LoadFromFile(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "voidconversions"));
 
             ItemCatalog.availability.onAvailable += ConvertVoids;
 
