@@ -199,15 +199,15 @@ namespace FensaNia
 
             // With zero participating players the loop drops nothing; the angle becomes infinite
             // but is never used.
-            int numGold = Run.instance.participatingPlayerCount;
+            int numPearls = Run.instance.participatingPlayerCount;
             // Pearls are spread evenly around a circle: 4 players gives a 90-degree turn between
             // drops.
-            float bonusPearlInitialAngle = 360f / numGold;
+            float bonusPearlSpreadAngle = 360f / numPearls;
             // A random starting heading, mostly upward (40) with a small outward push (5), so
             // pearls fan out around the body.
             Vector3 bonusPearlVelocity = Quaternion.AngleAxis(UnityEngine.Random.Range(0, 360), Vector3.up) * (Vector3.up * 40f + Vector3.forward * 5f);
-            Quaternion bonusPearlAngleTurn = Quaternion.AngleAxis(bonusPearlInitialAngle, Vector3.up);
-            for (int i = 0; i < numGold; i++)
+            Quaternion bonusPearlAngleTurn = Quaternion.AngleAxis(bonusPearlSpreadAngle, Vector3.up);
+            for (int i = 0; i < numPearls; i++)
             {
                 PickupDropletController.CreatePickupDroplet(new UniquePickup(PickupCatalog.FindPickupIndex(RoR2Content.Items.ShinyPearl.itemIndex)), pos + new Vector3(0, 3f, 0), bonusPearlVelocity, false);
                 bonusPearlVelocity = bonusPearlAngleTurn * bonusPearlVelocity;
